@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Game.Core.UI.Listener;
 using Game.Managers.TMI;
 using Game.UI.Hud;
 using Game.UI.Pool;

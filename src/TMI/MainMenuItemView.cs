@@ -1,9 +1,6 @@
 using System;
-using Game.Core.UI.Listener;
 using Game.Managers.TMI;
 using Game.UI.Pool;
-using UI.Hud.Infra;
-using UI.Hud.Infra.Animations;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Game.Core.UI.Listener;
 using Game.Managers.TMI;
 using Game.UI.Hud;
 using Game.UI.Pool;
 using TMPro;
-using Tools.UI.Hud.Components.RectTransform;
-using UI.Hud.Infra.Animations;
 using UnityEngine;
 using UnityEngine.UI;
 

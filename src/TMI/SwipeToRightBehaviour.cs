@@ -1,6 +1,4 @@
 using System;
-using Game.Core.UI.Listener;
-using UI.Hud.Infra.Animations;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
