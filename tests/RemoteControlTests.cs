@@ -80,7 +80,7 @@ public sealed class RemoteControlTests : IDisposable {
     [Fact]
     public void ListenerShowsDataInTheStatusLineAndAddsItToTheLog() {
         using var player = Play.Start(_folder, "rc");
-        player.StandardInput.WriteLine("tap " + kSettings + "Joysticks\nshow");
+        player.StandardInput.WriteLine(kToJoysticks + "show");
         while (!player.StandardOutput.ReadLine().Contains("LogPanel/Status")) {
         }
         using var sender = new UdpClient();

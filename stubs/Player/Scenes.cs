@@ -101,11 +101,11 @@ public static class Scenes {
     private static T Add<T>(GameObject node, params (string name, object value)[] fields) where T : Component {
         var component = node.AddComponent<T>();
         foreach (var (name, value) in fields) {
-            var type = typeof(T);
-            while (type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null) {
+            FieldInfo field;
+            for (var type = typeof(T); (field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) == null;) {
                 type = type.BaseType;
             }
-            type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(component, value);
+            field.SetValue(component, value);
         }
         return component;
     }
