@@ -62,8 +62,7 @@ namespace UI.Hud {
         #region AbstractMediator
 
         protected override void Show() {
-            // Created each time the screen is shown; only the listening client is disposed in
-            // Hide.
+            // Created each time the screen is shown and disposed in Hide.
             _socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 
             _view.AboutPanelView.TEXT_LINK_CLICK += OnTextLinkClick;
@@ -171,6 +170,9 @@ namespace UI.Hud {
             // Current input fields are saved before the loop starts, so the next launch restores
             // them.
             var model = _view.GetUDPModel();
+            // Values the send loop cannot parse keep the settings panel open and are not saved.
+            if (!IPAddress.TryParse(model.IP, out _) || !ushort.TryParse(model.Port, out _) || !int.TryParse(model.Delay, out _))
+                return;
             PlayerPrefs.SetString(kIP, model.IP);
             PlayerPrefs.SetString(kPort, model.Port);
             PlayerPrefs.SetString(kDelay, model.Delay);
@@ -188,8 +190,7 @@ namespace UI.Hud {
         private System.Collections.IEnumerator SendDataRepeater() {
             _view.SetModel(_gameHudModel);
             var UDPModel = _view.GetUDPModel();
-            // Delay is in milliseconds and read once per session; non-numeric text throws here.
-            // Example: "100" waits 0.1 s.
+            // Delay is in milliseconds and read once per session. Example: "100" waits 0.1 s.
             float delay = int.Parse(UDPModel.Delay);
             while (true) {
                 // Re-read every tick so toggles and sticks are sampled live.
@@ -298,9 +299,10 @@ namespace UI.Hud {
         }
 
         /// <summary>
-        /// Only the listener is disposed, which also ends the StartListen loop.
+        /// Both sockets are disposed; disposing the listener also ends the StartListen loop.
         /// </summary>
         protected override void Hide() {
+            _socket.Dispose();
             _server.Dispose();
             _view.LogPanelView.CLICK_CLOSE -= OnClickClose;
             _view.LogPanelView.CLICK_EXPANDE -= OnClickExpande;

@@ -52,18 +52,24 @@ public sealed class RecordListTests {
         Assert.Contains("MainMenuView/Next", screens[1]);
         Assert.Equal("Record 001", Play.Titles(screens[2])[0]);
         Assert.Contains("MainMenuView/Page: \"1\"", screens[2]);
+
+        var untitled = Path.Combine(_folder, "untitled.json");
+        File.WriteAllText(untitled, "{\"Records\":[{\"Description\":\"d\"},{\"Title\":\"Cable\"},{\"Title\":\"Rope\"}]}");
+        Assert.Equal(new[] { "Cable" }, Play.Titles(Play.Run(_folder, "type MainMenuView/Search ab\nshow\n", "tmi", untitled)));
     }
 
     [Fact]
     public void SwipeSavesTheRecordOnceAndItStaysTintedAcrossPagesAndSearches() {
         var screens = Run("swipe " + kRows + "#1\nshow\ntap MainMenuView/Next\ntap MainMenuView/Prev\nswipe " + kRows + "#1\nshow\n"
             + "type MainMenuView/Search record 00\nshow\ntap MainMenuView/Log\nshow\n");
+        var scrolled = Run("swipe " + kRows + "#1\ntype MainMenuView/Search record 01\nswipe " + kRows + "#1 10 -20\nshow\n")[0];
 
         Assert.Contains(kRows + "#1: [tinted]", screens[0]);
         Assert.DoesNotContain(kRows + "#0: [tinted]", screens[0]);
         Assert.Contains(kRows + "#1: [tinted]", screens[1]);
         Assert.Contains(kRows + "#1: [tinted]\n" + kRows + "#1/Title: \"Record 002\"", screens[2]);
         Assert.Equal(new[] { "Record 002" }, Play.Titles(screens[3], "LogView"));
+        Assert.DoesNotContain("[tinted]", scrolled);
     }
 
     [Fact]

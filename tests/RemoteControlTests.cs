@@ -34,8 +34,11 @@ public sealed class RemoteControlTests : IDisposable {
     [Fact]
     public void StartShowsDefaultSettingsAndConfirmedOnesAtTheNextLaunch() {
         var first = Play.Run(_folder, "show\ntype " + kSettings + "Port 1240\ntype " + kSettings + "Delay 50\n" + kToJoysticks, "rc");
+        var invalid = Play.Screens(Play.Run(_folder, "type " + kSettings + "IP abc\ntap " + kSettings + "Joysticks\nshow\n"
+            + "type " + kSettings + "IP 127.0.0.1\ntype " + kSettings + "Delay x\ntap " + kSettings + "Joysticks\nshow\n", "rc"));
         var next = Play.Run(_folder, "show\n", "rc");
 
+        Assert.All(invalid, x => Assert.DoesNotContain(kJoysticks, x));
         Assert.Contains(kSettings + "IP: [input: 192.168.4.1]\n" + kSettings + "Port: [input: 1234]\n" + kSettings + "Delay: [input: 100]", first);
         Assert.Contains(kSettings + "IP: [input: 127.0.0.1]\n" + kSettings + "Port: [input: 1240]\n" + kSettings + "Delay: [input: 50]", next);
     }

@@ -87,10 +87,11 @@ namespace UI.Hud.TMI
         {
             base.OnApplyModel(model);
             
-            // A null model means the screen is hiding. Every pooled instance goes back and the
-            // tracked row list is emptied.
+            // A null model means the screen is hiding. Every pooled instance goes back, unhooked,
+            // and the tracked row list is emptied.
             if (model == null)
             {
+                _itemsViews.ForEach(x => x.ON_CLICK -= OnItemClick);
                 _poolFactory.ReleaseAllInstances();
                 _itemsViews.Clear();
             }
@@ -106,6 +107,7 @@ namespace UI.Hud.TMI
                 itemsView.Data = null;
                 _poolFactory.Release(itemsView);
             }
+            _itemsViews.Clear();
 
             foreach (var data in model.Items)
             {

@@ -136,7 +136,7 @@ namespace UI.Hud.TMI
 			{
 				// Case-insensitive substring match on the title, done by lowercasing both sides.
 				// For example, "ab" matches "Cable".
-				_searchResult = _dataManager.Records.Where(x => x.Title.ToLower().Contains(query.ToLower()))
+				_searchResult = _dataManager.Records.Where(x => x.Title != null && x.Title.ToLower().Contains(query.ToLower()))
 				                            .ToList();
 				_model.Items.Clear();
 				UpdateItemsByPage();

@@ -106,10 +106,11 @@ namespace UI.Hud.TMI
         {
 	        base.OnApplyModel(model);
 
-	        // A null model means the screen is hiding. All pooled rows are returned and the
-	        // tracked list is emptied.
+	        // A null model means the screen is hiding. All pooled rows are returned, unhooked, and
+	        // the tracked list is emptied.
 	        if (model == null)
 	        {
+		        _itemsViews.ForEach(x => { x.ON_CLICK -= OnItemClick; x.DRAG_THRESHOLD_REACHED -= OnDragThresholdReached; });
 		        _poolFactory.ReleaseAllInstances();
 		        _itemsViews.Clear();
 	        }
@@ -127,6 +128,7 @@ namespace UI.Hud.TMI
 				itemsView.DRAG_THRESHOLD_REACHED -= OnDragThresholdReached;
 				_poolFactory.Release(itemsView);
 			}
+			_itemsViews.Clear();
 
 			foreach (var data in model.Items)
 			{

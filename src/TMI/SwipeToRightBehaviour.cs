@@ -45,8 +45,12 @@ namespace UI.Hud.TMI
         /// </summary>
         static SwipeToRightBehaviour() => _dragThreshold = Screen.width * 0.2f;
 
+        /// <summary>
+        /// A drag that disabled this behaviour never gets its end, so the next drag starts afresh.
+        /// </summary>
         private void OnEnable()
         {
+            _dragIteration = 0;
         }
 
         public void OnEndDrag(PointerEventData eventData)
@@ -64,7 +68,8 @@ namespace UI.Hud.TMI
 		public void OnDrag(PointerEventData e)
         {
 
-            // The first delta of a drag fixes its direction until OnEndDrag resets the counter.
+            // The first delta of a drag fixes its direction until OnEndDrag or OnEnable resets the
+            // counter.
             if (_dragIteration == 0)
             {
                 _swipeStartDirection = e.delta;

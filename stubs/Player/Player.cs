@@ -79,14 +79,13 @@ public sealed class Player {
                     Find(words[1]).GetComponent<TMP_InputField>().text = words.Length > 2 ? words[2] : string.Empty;
                     break;
                 case "drag":
-                    var offset = words[2].Split(' ').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
-                    Drag(Find(words[1]), new Vector2(offset[0], offset[1]));
+                    Drag(Find(words[1]), Offset(words[2]));
                     break;
                 case "release":
                     Release(Find(words[1]));
                     break;
                 case "swipe":
-                    Swipe(Find(words[1]));
+                    Swipe(Find(words[1]), words.Length > 2 ? Offset(words[2]) : new Vector2(20, 0));
                     break;
                 case "":
                     break;
@@ -99,6 +98,11 @@ public sealed class Player {
             Console.WriteLine("error: " + e.Message);
         }
         return true;
+    }
+
+    private static Vector2 Offset(string words) {
+        var offset = words.Split(' ').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+        return new Vector2(offset[0], offset[1]);
     }
 
     private void Tap(GameObject target, float x) {
@@ -123,11 +127,11 @@ public sealed class Player {
     }
 
     /// <summary>
-    /// Drags right a step each frame while something takes the drag, for three seconds at most.
+    /// Drags a step each frame while something takes the drag, for three seconds at most.
     /// </summary>
-    private void Swipe(GameObject target) {
+    private void Swipe(GameObject target, Vector2 step) {
         var e = Press(target);
-        e.delta = new Vector2(20, 0);
+        e.delta = step;
         Send<IPointerDownHandler>(target, h => h.OnPointerDown(e));
         Send<IBeginDragHandler>(target, h => h.OnBeginDrag(e));
         var dragging = true;
