@@ -99,7 +99,7 @@ namespace UI.Hud.TMI
 			// The flags are set after the page number moves, so they describe the page being
 			// shown.
 			_model.IsBtnNextPageActive = IsNextBtnAvailable();
-			_model.IsBtnPrevPageActive = _currentPage > 1;
+			_model.IsBtnPrevPageActive = _currentPage > kDefaultPage;
 
 			UpdateItemsByPage();
 
@@ -112,7 +112,7 @@ namespace UI.Hud.TMI
 		{
 			_currentPage--;
 			_model.IsBtnNextPageActive = IsNextBtnAvailable();
-			_model.IsBtnPrevPageActive = _currentPage > 1;
+			_model.IsBtnPrevPageActive = _currentPage > kDefaultPage;
 
 			UpdateItemsByPage();
 
@@ -129,7 +129,7 @@ namespace UI.Hud.TMI
 
             // Page n starts at index (n - 1) * limit. With 50 per page, page 3 covers indices 100
             // to 149.
-            var from = _currentPage == 1
+            var from = _currentPage == kDefaultPage
                 ? 0
                 : LogView.kPageItemsLimit * _currentPage - LogView.kPageItemsLimit;
             
