@@ -100,8 +100,8 @@ public sealed class Player {
         return true;
     }
 
-    private static Vector2 Offset(string words) {
-        var offset = words.Split(' ').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+    private static Vector2 Offset(string xy) {
+        var offset = xy.Split(' ').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
         return new Vector2(offset[0], offset[1]);
     }
 
